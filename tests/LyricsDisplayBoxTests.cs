@@ -5,8 +5,6 @@ using Prilevo.English.Listening.Client.Controls;
 using Prilevo.Windows.UI;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Prilevo.Tests
 {
     public class LyricsDisplayBoxTests
@@ -71,6 +69,25 @@ namespace Prilevo.Tests
             box.Lyrics = "No times here. None at all";
             box.FocusTime = 5000;
             Assert.Equal(-1, box.FocusSentenceIndex);
+        }
+
+        [Fact]
+        public void FollowingModeColoursTheFocusedSentenceAndScrollsItTowardTheMiddle()
+        {
+            LyricsDisplayBox box = new LyricsDisplayBox();
+            box.Size = new Size(200, 60);
+            string lyrics = string.Empty;
+            for (int i = 0; i < 30; i++)
+                lyrics += "[00:" + i.ToString("00") + "]Line " + i + "\n";
+            box.Lyrics = lyrics;
+            box.FocusColor = Color.Red;
+            box.FollowingMode = true;
+            Assert.Equal(0, User32Utility.GetScrollPos(box.Handle, 1));
+            box.FocusTime = 1000;
+            Assert.Equal(1, box.FocusSentenceIndex);
+            Assert.Equal(Color.Red.ToArgb(), ColorAt(box, box.GetFirstCharIndexFromLine(1)).ToArgb());
+            Assert.Equal(box.ForeColor, ColorAt(box, 0));
+            Assert.NotEqual(0, User32Utility.GetScrollPos(box.Handle, 1));
         }
 
         [Fact]

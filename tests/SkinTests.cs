@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
+using Prilevo.Windows.UI;
 using Prilevo.Windows.UI.Skin;
 using Xunit;
 
@@ -169,6 +170,48 @@ namespace Prilevo.Tests
             slider.Enabled = false;
             slider.Value = 10;
             Assert.Equal(100, slider.Value);
+        }
+
+        [Fact]
+        public void ScrollBarSendsItsValueAndFollowsTheClient()
+        {
+            Control client = new Control();
+            SkinScrollBar bar = new SkinScrollBar();
+            bar.Orientation = Orientation.Vertical;
+            bar.Size = new Size(20, 100);
+            bar.ClientControl = client;
+            bar.Value = 7;
+            Assert.Equal(7, bar.Value);
+            Assert.Equal(7, User32Utility.GetScrollPos(client.Handle, 1));
+            Raise(client, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+            Assert.Equal(8, User32Utility.GetScrollPos(client.Handle, 1));
+            bar.Visible = false;
+            using (Bitmap canvas = new Bitmap(10, 10))
+            using (Graphics g = Graphics.FromImage(canvas))
+                Raise(client, "OnPaint", new PaintEventArgs(g, client.ClientRectangle));
+            Assert.True(bar.Visible);
+            Assert.Equal(8, bar.Value);
+        }
+
+        [Fact]
+        public void BorderlessFormShowsResizeCursorsAndStartsSizeAndMove()
+        {
+            BorderlessForm form = new BorderlessForm();
+            form.FormBorderStyle = FormBorderStyle.None;
+            form.Size = new Size(400, 300);
+            Panel caption = new Panel();
+            form.Controls.Add(caption);
+            form.CaptionControl = caption;
+            Raise(form, "OnMouseMove", Mouse(MouseButtons.None, 398, 298));
+            Assert.Equal(Cursors.SizeNWSE, form.Cursor);
+            Raise(form, "OnMouseMove", Mouse(MouseButtons.None, 200, 2));
+            Assert.Equal(Cursors.SizeNS, form.Cursor);
+            Raise(form, "OnMouseMove", Mouse(MouseButtons.None, 200, 150));
+            Assert.Equal(Cursors.Default, form.Cursor);
+            Raise(form, "OnMouseMove", Mouse(MouseButtons.None, 2, 150));
+            Assert.Equal(Cursors.SizeWE, form.Cursor);
+            Raise(form, "OnMouseDown", Mouse(MouseButtons.Left, 2, 150));
+            Raise(caption, "OnMouseDown", Mouse(MouseButtons.Left, 50, 5));
         }
     }
 }
