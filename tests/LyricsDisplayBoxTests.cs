@@ -116,6 +116,8 @@ namespace Prilevo.Tests
             Assert.Equal(0, box.GetSentenceIndex(3));
             Assert.Equal(-1, box.GetSentenceIndex(11));
             Assert.Equal(1, box.GetSentenceIndex(12));
+            Assert.Equal("Hello there", box.GetLine(2));
+            Assert.Equal("Hello", box.GetWord(2));
             Assert.Equal("it's my friend", box.GetLine(20));
             Assert.Equal(string.Empty, box.GetLine(11));
             Assert.Equal(string.Empty, box.GetLine(-1));

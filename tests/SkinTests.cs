@@ -89,6 +89,11 @@ namespace Prilevo.Tests
             Bitmap selected = SkinUtility.GetSkinBitmap(panel, SkinBitmapType.Selected);
             Assert.Equal(Color.Blue.ToArgb(), Pixel(selected, 5, 5).ToArgb());
             Assert.Equal(0, Pixel(selected, 150, 70).A);
+            // A split line beyond the image still copies the state's own image.
+            panel.HighlightBackgroundBitmap = Solid(100, 50, Color.Yellow);
+            panel.SkinResizable = true;
+            panel.XResizePosition = 100;
+            Assert.Equal(Color.Yellow.ToArgb(), Pixel(panel.FullHighlightBackgroundBitmap, 5, 5).ToArgb());
             SkinButton empty = Place(new SkinButton(), panel, 0, 0, 0, 0);
             Assert.Null(SkinUtility.GetSkinBitmap(panel, empty, SkinBitmapType.Normal));
         }

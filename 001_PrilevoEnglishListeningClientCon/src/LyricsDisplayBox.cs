@@ -340,7 +340,7 @@ namespace Prilevo.English.Listening.Client.Controls
             int textLength = this.TextLength;
             if (charIndex < 0 || charIndex >= textLength)
                 return string.Empty;
-            int start = charIndex;
+            int start = 0;
             int end = textLength;
             for (int i = charIndex; i >= 0; i--) {
                 char c = this.Text[i];
@@ -369,7 +369,7 @@ namespace Prilevo.English.Listening.Client.Controls
             int textLength = this.TextLength;
             if (charIndex < 0 || charIndex >= textLength)
                 return string.Empty;
-            int start = charIndex;
+            int start = 0;
             int end = textLength;
             for (int i = charIndex; i >= 0; i--) {
                 char c = this.Text[i];

@@ -90,9 +90,9 @@ namespace Prilevo.Windows.UI.Skin
 		    	}
 		    	else
 		    	{
-		    		g.DrawImage(container.NormalBackgroundBitmap,
-		    					new Rectangle(0, 0, container.NormalBackgroundBitmap.Width, container.NormalBackgroundBitmap.Height),
-		    					new Rectangle(0, 0, container.NormalBackgroundBitmap.Width, container.NormalBackgroundBitmap.Height),
+		    		g.DrawImage(result,
+		    					new Rectangle(0, 0, result.Width, result.Height),
+		    					new Rectangle(0, 0, result.Width, result.Height),
 		    					GraphicsUnit.Pixel);
 		    	}	
 	    	
