@@ -35,7 +35,7 @@ namespace Prilevo.Tests
             box.Lyrics = Timed;
             Assert.True(box.Timestamped);
             Assert.Equal(3, box.SentenceCount);
-            Assert.Equal(new uint[] { 1105, 3125, 5100 }, box.GetSentenceTimes());
+            Assert.Equal(new uint[] { 1600, 3350, 5100 }, box.GetSentenceTimes());
             Assert.Equal("First line\nSecond line\nThird line\n", box.Text);
         }
 
@@ -47,6 +47,8 @@ namespace Prilevo.Tests
             Assert.False(box.Timestamped);
             Assert.Empty(box.GetSentenceTimes());
             Assert.Equal("Hello world\nHow are you\nPi is 3.14\nFine\nBye\n好\n", box.Text);
+            box.Lyrics = "[ti:Song]One! Two\n[ar:Someone]Three? Four";
+            Assert.Equal("One\nTwo\nThree\nFour\n", box.Text);
         }
 
         [Fact]
@@ -58,7 +60,7 @@ namespace Prilevo.Tests
             box.FocusSentenceIndexChanged += delegate { changes++; };
             box.FocusTime = 4000;
             Assert.Equal(1, box.FocusSentenceIndex);
-            Assert.Equal(3125u, box.FocusTime);
+            Assert.Equal(3350u, box.FocusTime);
             box.FocusTime = 3500;
             Assert.Equal(1, changes);
             box.FocusTime = 0;
@@ -80,11 +82,12 @@ namespace Prilevo.Tests
             for (int i = 0; i < 30; i++)
                 lyrics += "[00:" + i.ToString("00") + "]Line " + i + "\n";
             box.Lyrics = lyrics;
-            box.FocusColor = Color.Red;
             box.FollowingMode = true;
             Assert.Equal(0, User32Utility.GetScrollPos(box.Handle, 1));
             box.FocusTime = 1000;
             Assert.Equal(1, box.FocusSentenceIndex);
+            Assert.Equal(box.ForeColor, ColorAt(box, box.GetFirstCharIndexFromLine(1)));
+            box.FocusColor = Color.Red;
             Assert.Equal(Color.Red.ToArgb(), ColorAt(box, box.GetFirstCharIndexFromLine(1)).ToArgb());
             Assert.Equal(box.ForeColor, ColorAt(box, 0));
             Assert.NotEqual(0, User32Utility.GetScrollPos(box.Handle, 1));

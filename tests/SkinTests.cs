@@ -94,6 +94,10 @@ namespace Prilevo.Tests
             panel.SkinResizable = true;
             panel.XResizePosition = 100;
             Assert.Equal(Color.Yellow.ToArgb(), Pixel(panel.FullHighlightBackgroundBitmap, 5, 5).ToArgb());
+            // A state image larger than the normal one keeps its own size right of the split.
+            panel.SelectedBackgroundBitmap = Solid(200, 100, Color.Lime);
+            panel.XResizePosition = 40;
+            Assert.Equal(Color.Lime.ToArgb(), Pixel(panel.FullSelectedBackgroundBitmap, 150, 70).ToArgb());
             SkinButton empty = Place(new SkinButton(), panel, 0, 0, 0, 0);
             Assert.Null(SkinUtility.GetSkinBitmap(panel, empty, SkinBitmapType.Normal));
         }

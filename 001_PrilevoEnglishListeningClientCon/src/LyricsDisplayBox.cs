@@ -74,12 +74,12 @@ namespace Prilevo.English.Listening.Client.Controls
         }
         [System.ComponentModel.Category("Lyrics")]
         public Color FocusColor {
-            // An unset focus colour falls back to the back colour.
+            // An unset focus colour falls back to the fore colour.
             get {
                 if (focusColor != Color.Empty)
                     return focusColor;
                 else
-                    return this.BackColor;
+                    return this.ForeColor;
             }
             set {
                 focusColor = value;
@@ -156,8 +156,8 @@ namespace Prilevo.English.Listening.Client.Controls
             this.sentences.Clear();
             Regex timeTagRegex = new Regex(@"\[(.*?)\]");
             // Minutes and seconds take one or two digits; the optional fraction keeps up to three
-            // digits after the dot and is added as milliseconds, so "[01:02.5]" gives 60000 + 2000
-            // + 5 = 62005.
+            // digits after the dot and is read as a decimal fraction of a second, so "[01:02.5]"
+            // gives 60000 + 2000 + 500 = 62500.
             Regex timeRegex = new Regex(@"^(\d{1,2}):(\d{1,2})(\.\d{1,3})?$");
             Regex offsetRegex = new Regex(@"^offset:(\d{1,3})$");
             string lyrics = Lyrics;
@@ -195,7 +195,7 @@ namespace Prilevo.English.Listening.Client.Controls
                         ls.Time += uint.Parse(timeMatch.Groups[1].Value) * 60 * 1000 +
                             uint.Parse(timeMatch.Groups[2].Value) * 1000 +
                             (timeMatch.Groups[3].Value != string.Empty ?
-                            uint.Parse(timeMatch.Groups[3].Value.Substring(1)) : 0);
+                            uint.Parse(timeMatch.Groups[3].Value.Substring(1).PadRight(3, '0')) : 0);
                     } else {
                         // An offset tag adds to every later timestamp, and several offset tags add
                         // up. Any other tag, such as a title, sets no time and is only stripped.
@@ -234,11 +234,12 @@ namespace Prilevo.English.Listening.Client.Controls
                                 LyricsSentence nss = new LyricsSentence();
                                 nss.Text = item;
                                 // Pieces are inserted where the original stood and i advances past
-                                // them, so the loop moves on to the next original sentence without
-                                // splitting the same text twice.
+                                // them; the step back after the loop makes the loop go on with the
+                                // next original sentence without splitting the same text twice.
                                 this.sentences.Insert(i++, nss);
                             }
                         }
+                        i--;
                     }
                 }
             }

@@ -77,6 +77,7 @@ namespace Prilevo.Util.Drawing
                         new Rectangle((newSize.Width - newWidth) / 2, 0, newWidth, newHeight);
 
                     grap.DrawImage(srcImg, destRect, 0, 0, srcWidth, srcHeight, GraphicsUnit.Pixel);
+                    grap.Dispose();
 
                     // save
                     EncoderParameters ep = new EncoderParameters(1);

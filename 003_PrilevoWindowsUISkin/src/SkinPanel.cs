@@ -162,14 +162,18 @@ namespace Prilevo.Windows.UI.Skin
                         {
                             // The red line marks the vertical split. It is drawn only while the
                             // split lies inside the image width.
-                            g.DrawLine(new Pen(Color.Red, 1), XResizePosition, 0, XResizePosition, Height);
+                            g.DrawLine(Pens.Red, XResizePosition, 0, XResizePosition, Height);
                         }
                         if (NormalBackgroundBitmap.Height > YResizePosition)
                         {
-                            g.DrawLine(new Pen(Color.Red, 1), 0, YResizePosition, Width, YResizePosition);
+                            g.DrawLine(Pens.Red, 0, YResizePosition, Width, YResizePosition);
                         }
                     }
+                    g.Dispose();
 
+                    // The previous design-time canvas is released before it is replaced.
+                    if (BackgroundImage != null)
+                        BackgroundImage.Dispose();
                     BackgroundImage = resizeImage;
                 }
                 else

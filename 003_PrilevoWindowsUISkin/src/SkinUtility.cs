@@ -83,8 +83,8 @@ namespace Prilevo.Windows.UI.Skin
 			    	else
 			    	{
 			    		// draw the right part of the bitmap
-			    		g.DrawImage(result, new Rectangle(container.XResizePosition, 0, result.Width - container.XResizePosition, container.NormalBackgroundBitmap.Height),
-			    							new Rectangle(container.XResizePosition, 0, container.NormalBackgroundBitmap.Width - container.XResizePosition, container.NormalBackgroundBitmap.Height),
+			    		g.DrawImage(result, new Rectangle(container.XResizePosition, 0, result.Width - container.XResizePosition, result.Height),
+			    							new Rectangle(container.XResizePosition, 0, result.Width - container.XResizePosition, result.Height),
 			    							GraphicsUnit.Pixel);
 			    	}
 		    	}
@@ -140,6 +140,7 @@ namespace Prilevo.Windows.UI.Skin
 	    					GraphicsUnit.Pixel);
 	    	}
 	    	
+	    	g.Dispose();
 	    	return newBitmap;
     	}
     	
@@ -179,6 +180,7 @@ namespace Prilevo.Windows.UI.Skin
 	    		Graphics g = Graphics.FromImage(newBitmap);
 	
 				g.DrawImage(result, new Rectangle(0, 0, ctl.Width, ctl.Height), new Rectangle(ctl.Location.X, ctl.Location.Y, ctl.Width, ctl.Height), GraphicsUnit.Pixel);
+		    	g.Dispose();
 		    	
 		    	return newBitmap;
     		}
