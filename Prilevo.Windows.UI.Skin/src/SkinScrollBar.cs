@@ -84,7 +84,7 @@ namespace Prilevo.Windows.UI.Skin
 	    			// The position goes in the high word of wParam with SB_THUMBPOSITION in the
 	    			// low word, so only 16 bits survive. Example: 300 gives 0x012C0004. Reading
 	    			// the position back keeps Value on what the client accepted.
-	    			User32Utility.SendMessage(clientControl.Handle, (uint)(Orientation == Orientation.Horizontal ? WM_HSCROLL : WM_VSCROLL), (uint)((base.Value << 16) | SB_THUMBPOSITION), 0);
+	    			User32Utility.SendMessage(clientControl.Handle, Orientation == Orientation.Horizontal ? WM_HSCROLL : WM_VSCROLL, (uint)((base.Value << 16) | SB_THUMBPOSITION), 0);
 	    			base.Value = User32Utility.GetScrollPos(clientControl.Handle, Orientation == Orientation.Horizontal ? SB_HORZ : SB_VERT);
 	    		}
 	    	}
@@ -174,9 +174,7 @@ namespace Prilevo.Windows.UI.Skin
 		{
 			get
 			{
-				Bitmap thumbBitmap = base.ThumbBitmap;
-				
-				return thumbBitmap;
+				return base.ThumbBitmap;
 			}
 		}
 		
