@@ -23,11 +23,11 @@ namespace Prilevo.Util.Drawing
             {
                 int srcWidth = srcImg.Width;
                 int srcHeight = srcImg.Height;
-                double srcRatio = (double)srcWidth / (double)srcHeight;
+                double srcRatio = (double)srcWidth / srcHeight;
 
                 int newWidth = newSize.Width;
                 int newHeight = newSize.Height;
-                double newRatio = (double)newWidth / (double)newHeight;
+                double newRatio = (double)newWidth / newHeight;
 
                 bool needsRotation = false;
                 if (newWidth != newHeight)
@@ -45,7 +45,7 @@ namespace Prilevo.Util.Drawing
                     // fitting.
                     srcWidth = srcImg.Width;
                     srcHeight = srcImg.Height;
-                    srcRatio = (double)srcWidth / (double)srcHeight;
+                    srcRatio = (double)srcWidth / srcHeight;
                 }
 
                 // The side that limits the fit keeps the box size and the other shrinks, truncated
