@@ -312,7 +312,7 @@ namespace Prilevo.Windows.UI.Skin
 			// Maximum 100, width 200 and X 50 give 25. Multiplying before dividing keeps
 			// precision, but it can overflow int for very large ranges.
 			int pos = 0;
-			int maxmium = 0;
+			int maxPos = 0;
 			
 			if (Orientation == Orientation.Horizontal)
 			{
@@ -325,7 +325,7 @@ namespace Prilevo.Windows.UI.Skin
 					pos = e.X; 
 				}
 				
-				maxmium = Width;
+				maxPos = Width;
 			}
 			else
 			{
@@ -338,19 +338,19 @@ namespace Prilevo.Windows.UI.Skin
 					pos = Height - e.Y;
 				}
 				
-				maxmium = Height;
+				maxPos = Height;
 			}
 			
 			if (pos < 0)
 			{
 				pos = 0;
 			}
-			if (pos > maxmium)
+			if (pos > maxPos)
 			{
-				pos = maxmium;
+				pos = maxPos;
 			}
 			
-			Value = Minimum + (Maximum-Minimum) * pos/maxmium;
+			Value = Minimum + (Maximum-Minimum) * pos/maxPos;
 		}
 		
 		/// <summary>
