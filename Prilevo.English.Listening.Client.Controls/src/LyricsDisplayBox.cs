@@ -31,7 +31,8 @@ namespace Prilevo.English.Listening.Client.Controls
         private Color focusColor;
         #endregion
         #region Public Properties
-        [System.ComponentModel.Category("Lyrics")]        public bool SentenceBySentence {
+        [System.ComponentModel.Category("Lyrics")]
+        public bool SentenceBySentence {
             get { return sentenceBySentence; }
             set {
                 if (sentenceBySentence != value) {
